@@ -338,7 +338,7 @@ namespace Renlarex.AD8x.Programmer
         private void MainForm_Load(object sender, EventArgs e)
         {
             uxTargetMacTextBox.Select();
-            FocusMe();
+            bringToForeGround();
         }
 
         /// <summary>
