@@ -749,6 +749,7 @@ namespace Renlarex.AD8x.Programmer {
                 if (int.TryParse(percentStr, out percentValue) && 0 < percentValue) {
                     _state = State.programming;
                     _timeoutTimer.Change(20000, Timeout.Infinite);
+                    updateProgress(10 * percentValue);
                     // 100% marks the flash as complete. The done event is raised here, before the
                     // tool exits.
                     if (100 == percentValue) {
