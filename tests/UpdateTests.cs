@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Threading;
 using Renlarex.AD8x.Programmer;
 using Xunit;
 
@@ -73,6 +74,8 @@ public class UpdateTests {
 				ad.Error += (sender, e) => errors.Add(e);
 				ad.Program(ad4x.Address, ResourceCreator.AdFileName, false);
 			}
+			// The refusal is raised from the response thread, which may finish after Program returns.
+			Assert.True(SpinWait.SpinUntil(() => errors.Count > 0, 5000));
 			Assert.Equal("Use AD4xUpdate to update an AD-4x!", errors[0].Error);
 			Assert.True(errors[0].Quit);
 
