@@ -38,6 +38,11 @@ public class MainFormTests {
 			Assert.False(form.ValidateChildren(ValidationConstraints.None));
 			Assert.Equal("Please enter a valid IP address", ipError.GetError(ip));
 
+			// Four numbers in range that IPAddress still refuses, as a pasted address with a space.
+			ip.Text = "192.0.2.10 ";
+			Assert.False(form.ValidateChildren(ValidationConstraints.None));
+			Assert.Equal("Please enter a valid IP address", ipError.GetError(ip));
+
 			ip.Text = "192.0.2.10";
 			mac.Text = "00-1a-2b-3c-4d";
 			Assert.False(form.ValidateChildren(ValidationConstraints.None));

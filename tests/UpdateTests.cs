@@ -2,7 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
 using System.Threading;
+using System.Threading.Tasks;
 using Renlarex.AD8x.Programmer;
 using Xunit;
 
@@ -87,5 +91,42 @@ public class UpdateTests {
 			Assert.Equal("Unable to connect.", errors[0].Error);
 			Assert.False(File.Exists(Path.Combine(ad4x.Folder, "webui.bin")));
 		}
+	}
+
+	[Fact]
+	public void FlashingToolFailuresAreReportedOrRetried() {
+		List<string> events = new List<string>();
+		string tool = Path.Combine(Path.GetTempPath(), "eflash.exe"), image = ResourceCreator.EscFileName;
+		File.Move(tool, tool + ".hidden");
+		try {
+			using (EscProgrammer esc = new EscProgrammer("127.0.0.7", "02-ad-80-00-00-01", image)) {
+				esc.Error += (sender, e) => events.Add(e.Error);
+				esc.Program();
+			}
+		}
+		finally {
+			File.Move(tool + ".hidden", tool);
+		}
+		Assert.StartsWith("Error during update.", Assert.Single(events));
+
+		// The first try reaches a port that never answers, so the 20 s timeout kills the tool; with
+		// another local address left, the next try reaches the unit.
+		events.Clear();
+		TcpListener silent = new TcpListener(IPAddress.Parse("127.0.0.7"), 4950);
+		silent.Start();
+		using (EscProgrammer esc = new EscProgrammer("127.0.0.7", "02-ad-80-00-00-01", image)) {
+			((List<string>)typeof(EscProgrammer).GetField("_hosts", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(esc)).Add("127.0.0.1");
+			esc.Completed += (sender, e) => events.Add("esc done");
+			esc.Error += (sender, e) => events.Add(e.Error);
+			Task run = Task.Run(() => esc.Program());
+			using (TcpClient first = silent.AcceptTcpClient()) {
+				silent.Stop();
+				using (Unit unit = new Unit("127.0.0.7")) {
+					run.Wait();
+					Assert.Equal(File.ReadAllBytes(image), File.ReadAllBytes(Path.Combine(unit.Folder, "webui.bin")));
+				}
+			}
+		}
+		Assert.Equal(new[] { "esc done" }, events);
 	}
 }

@@ -95,9 +95,11 @@ namespace Renlarex.AD8x.Programmer
                     }
                 }
 
+                // The address is parsed again on Update, so it must also pass IPAddress.TryParse.
+                IPAddress parsed;
                 if (4 == good)
                 {
-                    valid = true;
+                    valid = IPAddress.TryParse(addr, out parsed);
                 }
             }
 
@@ -228,10 +230,13 @@ namespace Renlarex.AD8x.Programmer
                 }
                 _adDownloader = null;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                
-                // ostensibly, we've selected abort
+                // After Cancel the form is gone and there is no one left to tell.
+                if (IsHandleCreated)
+                {
+                    downloader_Error(this, new ProgrammerErrorEventArgs("Error during update. " + ex.Message, false));
+                }
             }
         }
 

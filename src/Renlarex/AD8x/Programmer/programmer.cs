@@ -37,7 +37,7 @@ namespace Renlarex.AD8x.Programmer {
         protected void done(string message) {
             EventHandler<CompleteEventArgs> handler = Completed;
             if (handler != null) {
-                handler(this, new CompleteEventArgs("Done"));
+                handler(this, new CompleteEventArgs(message));
             }
         }
 
@@ -261,6 +261,7 @@ namespace Renlarex.AD8x.Programmer {
                 error("Socket Error during update.", true);
             }
             catch (Exception ex) {
+                stop();                                        // Cleanup threads.
                 error("Error during update. " + ex.Message, true);
             }
             return checksumMismatched;
@@ -310,6 +311,9 @@ namespace Renlarex.AD8x.Programmer {
                 }
                 catch (TimeoutException) {
                     // do nothing...
+                }
+                catch (ObjectDisposedException) {
+                    // stop() closed the event or the stream; _readDone ends the loop.
                 }
             }
         }
@@ -566,12 +570,12 @@ namespace Renlarex.AD8x.Programmer {
 
                 string sChecksum = reader.ReadToEnd();
 
+                webResponse.Close();
+                reader.Close();
+
                 // True only when character 31 of the page is '1'. A shorter page or any request
                 // error gives false.
                 result = (sChecksum[31] == '1');
-
-                webResponse.Close();
-                reader.Close();
             }
             catch (Exception ex) {
             }
@@ -703,8 +707,8 @@ namespace Renlarex.AD8x.Programmer {
                         _process.BeginOutputReadLine();
                         _process.WaitForExit();
                         _timeoutTimer.Change(Timeout.Infinite, Timeout.Infinite);
-                        // The tool exited without reaching 100% or a reported error.
-                        if (State.finishing != _state && State.error != _state) {
+                        // The tool exited without reaching 100%, a reported error or a retry.
+                        if (State.finishing != _state && State.error != _state && State.retry != _state) {
                             reportError();
                         }
                         Thread.Sleep(1000);
@@ -712,6 +716,8 @@ namespace Renlarex.AD8x.Programmer {
                     _process = null;
                 }
                 catch (Exception ex) {
+                    error("Error during update. " + ex.Message, true);
+                    _state = State.error;
                 }
             }
         }
