@@ -140,8 +140,10 @@ namespace AD8xDevice {
 						}
 					}
 					else if ("pf" == command) {
-						records = new List<string>();
-						Send(stream, "pf+\r");
+						if (null == records) {
+							records = new List<string>();
+							Send(stream, "pf+\r");
+						}
 					}
 					else if (null != records && command.StartsWith(":")) {
 						byte[] record = HexRecord(command);
