@@ -96,8 +96,9 @@ namespace AD8xDevice {
 		/// <summary>
 		/// One telnet session. In service mode it answers MODEL and enters the bootloader on *BOOT;
 		/// anything else, a lone autobaud 'U' too, is unknown (#?). In the bootloader the first 'U'
-		/// gets the banner, pf starts a download of Intel HEX records, each acknowledged with '.',
-		/// and g returns to service mode; an unknown command comes back with '-'.
+		/// gets the banner, pf starts a download of Intel HEX records (a pf repeated while it is open
+		/// gets no second answer), each acknowledged with '.', and g returns to service mode; an
+		/// unknown command comes back with '-'.
 		/// </summary>
 		static void Telnet(TcpClient client) {
 			using (client)
