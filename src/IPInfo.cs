@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System;
 using System.Diagnostics;
 
 public class IPInfo {
@@ -16,13 +15,13 @@ public class IPInfo {
 
 			foreach (string line in arpResultLines) {
 				if (!string.IsNullOrEmpty(line)) {
-					string[] tempArray = line.Split(new Char[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+					string[] fields = line.Split(new Char[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
 
 					// Only three-field rows (address, MAC, type) count, and the MAC match is exact
 					// and case-sensitive.
-					if (tempArray != null && tempArray.Length == 3) {
-						if (macAddress == tempArray[1])
-							ret.Add(tempArray[0]);
+					if (fields != null && fields.Length == 3) {
+						if (macAddress == fields[1])
+							ret.Add(fields[0]);
 					}
 				}
 			}
