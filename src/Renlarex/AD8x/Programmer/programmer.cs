@@ -77,7 +77,7 @@ namespace Renlarex.AD8x.Programmer {
         private bool _readDone = false;
         private bool _readResponsesDone = false;
         private System.Threading.Timer _timeoutTimer = null;
-        private Queue<string> _respones = new Queue<string>();
+        private Queue<string> _responses = new Queue<string>();
         private object _responseLock = new object();
         private ManualResetEvent _responseWaitEvent = new ManualResetEvent(false);
 
@@ -275,8 +275,6 @@ namespace Renlarex.AD8x.Programmer {
             while (!_readDone) {
                 try {
 
-                    string response = string.Empty;
-
                     while (!_readDone && _stream.DataAvailable) {
 
                         // Reads one byte at a time so every byte can be checked for flow control
@@ -302,7 +300,7 @@ namespace Renlarex.AD8x.Programmer {
                         // is kept as text, so a reply containing dots stays one response.
                         if (13 == buffer[0] || (DownloadState.waitingForBootloader != _state && '.' == buffer[0]) || '>' == buffer[0]) {
                             lock (_responseLock) {
-                                _respones.Enqueue(sb.ToString());
+                                _responses.Enqueue(sb.ToString());
                                 sb = new StringBuilder();
                                 _responseWaitEvent.Set();
                             }
@@ -326,13 +324,13 @@ namespace Renlarex.AD8x.Programmer {
                     // so the device must keep answering or the download aborts.
                     if (_responseWaitEvent.WaitOne(1000)) {
                         _timeoutTimer.Change(10000, Timeout.Infinite);
-                        while (!_readResponsesDone && _respones.Count > 0) {
+                        while (!_readResponsesDone && _responses.Count > 0) {
                             string response = string.Empty;
                             lock (_responseLock) {
                                 // The reset happens under the same lock the reader uses to enqueue
                                 // and set.
                                 _responseWaitEvent.Reset();
-                                response = _respones.Dequeue();
+                                response = _responses.Dequeue();
                             }
 
                             if (string.Empty != response) {
@@ -568,14 +566,14 @@ namespace Renlarex.AD8x.Programmer {
 
                 System.IO.StreamReader reader = new System.IO.StreamReader(readStream, Encoding.UTF8);
 
-                string sChecksum = reader.ReadToEnd();
+                string statusPage = reader.ReadToEnd();
 
                 webResponse.Close();
                 reader.Close();
 
                 // True only when character 31 of the page is '1'. A shorter page or any request
                 // error gives false.
-                result = (sChecksum[31] == '1');
+                result = (statusPage[31] == '1');
             }
             catch (Exception ex) {
             }
