@@ -38,12 +38,12 @@ namespace Renlarex.AD8x.Programmer
         /// </summary>
         private void uxTargetIpTextBox_Validating(object sender, CancelEventArgs e)
         {
-            bool cont = true;
+            bool cancel = true;
 
             if (isValidIP(uxTargetIpTextBox.Text))
             {
                 uxTargetIpErrorProvider.SetError(uxTargetIpTextBox, "");
-                cont = false;
+                cancel = false;
             }
             else
             {
@@ -51,17 +51,17 @@ namespace Renlarex.AD8x.Programmer
 
             }
 
-            e.Cancel = cont;
+            e.Cancel = cancel;
         }
 
         private void uxTargetMacTextBox_Validating(object sender, CancelEventArgs e)
         {
-            bool cont = true;
+            bool cancel = true;
 
             if (isValidMac(uxTargetMacTextBox.Text))
             {
                 uxTargetMacErrorProvider.SetError(uxTargetMacTextBox, "");
-                cont = false;
+                cancel = false;
             }
             else
             {
@@ -69,7 +69,7 @@ namespace Renlarex.AD8x.Programmer
 
             }
 
-            e.Cancel = cont;
+            e.Cancel = cancel;
         }
 
 
@@ -314,7 +314,7 @@ namespace Renlarex.AD8x.Programmer
             uxProgressBar.Value = e.Progress;
         }
 
-        private void uxHexFileOpenButton_Click(object sender, EventArgs e)
+        private void uxAdFileOpenButton_Click(object sender, EventArgs e)
         {
             uxAdOpenFileDialog.ShowDialog();
         }
@@ -435,7 +435,7 @@ namespace Renlarex.AD8x.Programmer
             this.uxTargetIpTextBox = new MetroFramework.Controls.MetroTextBox();
             this.uxTargetMacTextBox = new MetroFramework.Controls.MetroTextBox();
             this.uxTargetIpLabel = new MetroFramework.Controls.MetroLabel();
-            this.uxTargetMaxLabel = new MetroFramework.Controls.MetroLabel();
+            this.uxTargetMacLabel = new MetroFramework.Controls.MetroLabel();
             this.uxUpdateButton = new MetroFramework.Controls.MetroButton();
             this.uxTargetIpErrorProvider = new System.Windows.Forms.ErrorProvider(this.components);
             this.uxTargetMacErrorProvider = new System.Windows.Forms.ErrorProvider(this.components);
@@ -511,19 +511,19 @@ namespace Renlarex.AD8x.Programmer
             this.uxTargetIpLabel.Text = "AD-8x IP Address (x.x.x.x)";
             this.uxTargetIpLabel.Theme = MetroFramework.MetroThemeStyle.Dark;
             // 
-            // uxTargetMaxLabel
+            // uxTargetMacLabel
             // 
-            this.uxTargetMaxLabel.AutoSize = true;
-            this.uxTargetMaxLabel.Enabled = false;
-            this.uxTargetMaxLabel.FontSize = MetroFramework.MetroLabelSize.Tall;
-            this.uxTargetMaxLabel.FontWeight = MetroFramework.MetroLabelWeight.Regular;
-            this.uxTargetMaxLabel.Location = new System.Drawing.Point(146, 82);
-            this.uxTargetMaxLabel.Name = "uxTargetMaxLabel";
-            this.uxTargetMaxLabel.Size = new System.Drawing.Size(252, 25);
-            this.uxTargetMaxLabel.Style = MetroFramework.MetroColorStyle.Purple;
-            this.uxTargetMaxLabel.TabIndex = 5;
-            this.uxTargetMaxLabel.Text = "AD-8x MAC (xx-xx-xx-xx-xx-xx)";
-            this.uxTargetMaxLabel.Theme = MetroFramework.MetroThemeStyle.Dark;
+            this.uxTargetMacLabel.AutoSize = true;
+            this.uxTargetMacLabel.Enabled = false;
+            this.uxTargetMacLabel.FontSize = MetroFramework.MetroLabelSize.Tall;
+            this.uxTargetMacLabel.FontWeight = MetroFramework.MetroLabelWeight.Regular;
+            this.uxTargetMacLabel.Location = new System.Drawing.Point(146, 82);
+            this.uxTargetMacLabel.Name = "uxTargetMacLabel";
+            this.uxTargetMacLabel.Size = new System.Drawing.Size(252, 25);
+            this.uxTargetMacLabel.Style = MetroFramework.MetroColorStyle.Purple;
+            this.uxTargetMacLabel.TabIndex = 5;
+            this.uxTargetMacLabel.Text = "AD-8x MAC (xx-xx-xx-xx-xx-xx)";
+            this.uxTargetMacLabel.Theme = MetroFramework.MetroThemeStyle.Dark;
             // 
             // uxUpdateButton
             // 
@@ -649,7 +649,7 @@ namespace Renlarex.AD8x.Programmer
             this.uxAdFileOpenButton.Theme = MetroFramework.MetroThemeStyle.Dark;
             this.uxAdFileOpenButton.UseSelectable = true;
             this.uxAdFileOpenButton.Visible = false;
-            this.uxAdFileOpenButton.Click += new System.EventHandler(this.uxHexFileOpenButton_Click);
+            this.uxAdFileOpenButton.Click += new System.EventHandler(this.uxAdFileOpenButton_Click);
             // 
             // uxEscFileOpenButton
             // 
@@ -725,7 +725,7 @@ namespace Renlarex.AD8x.Programmer
             this.Controls.Add(this.uxTargetMacTextBox);
             this.Controls.Add(this.uxTargetIpLabel);
             this.Controls.Add(this.uxTargetIpTextBox);
-            this.Controls.Add(this.uxTargetMaxLabel);
+            this.Controls.Add(this.uxTargetMacLabel);
             this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
             this.Name = "MainForm";
             this.Resizable = false;
@@ -746,7 +746,7 @@ namespace Renlarex.AD8x.Programmer
 
         private System.ComponentModel.IContainer components;
         private System.Windows.Forms.ErrorProvider uxServerIpErrorProvider;
-        private MetroFramework.Controls.MetroLabel uxTargetMaxLabel;
+        private MetroFramework.Controls.MetroLabel uxTargetMacLabel;
         private MetroFramework.Controls.MetroTextBox uxTargetMacTextBox;
         private MetroFramework.Controls.MetroLabel uxTargetIpLabel;
         private MetroFramework.Controls.MetroTextBox uxTargetIpTextBox;
